@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using WebMailer.Clients;
+using static WebMailer.Clients;
 using WebMailer.Properties;
 using WebMailer.Utilities;
 
