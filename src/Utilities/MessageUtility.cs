@@ -22,8 +22,10 @@ namespace WebMailer.Utilities
     /// activeWindow は前面に開いたウィンドウのハンドルが返されるようにしています。
     /// これにより，どのプロセスから呼び出されても，MessageBox が予期せず移動しなくなります。
     /// </summary>
+    // Only on Windows: elsewhere (Mono) MainWindowHandle is always zero and a box cannot take
+    // another process's window as its owner.
     private static readonly bool isZeroHandle =
-      Process.GetCurrentProcess().MainWindowHandle == IntPtr.Zero;
+      OSFlag.Win && Process.GetCurrentProcess().MainWindowHandle == IntPtr.Zero;
 
     /// <summary>
     /// 前面に開いたウィンドウを表す IWin32Window。

@@ -23,8 +23,9 @@ namespace WebMailer.Utilities {
                     // Win2000, XP, Vista or later
                     if (!OSFlag.Win9x) {
                         WindowsPrincipal wp = new WindowsPrincipal(WindowsIdentity.GetCurrent());
-                        SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
-                        isAdministrator = wp.IsInRole(sid);
+                        // The role form is the same test on Windows and, unlike the SID form,
+                        // carried by Mono (where it means root).
+                        isAdministrator = wp.IsInRole(WindowsBuiltInRole.Administrator);
                     }
                     // WinMe, 98, or 95
                     else {

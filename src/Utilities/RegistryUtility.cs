@@ -228,7 +228,14 @@ namespace WebMailer.Utilities {
             try {
                 // CreateSubKey creates every missing level of keyName and opens it writable.
                 using (RegistryKey key = GetRootKey(root).CreateSubKey(keyName)) {
-                    key.SetValue(valueName, value, valueKind);
+                    // Mono refuses RegistryValueKind.Unknown and a REG_EXPAND_SZ that is not a
+                    // System.String; the two-argument overload infers the kind as Unknown does.
+                    if (valueKind == RegistryValueKind.Unknown) {
+                        key.SetValue(valueName, value);
+                    }
+                    else {
+                        key.SetValue(valueName, (value is ExpandString) ? value.ToString() : value, valueKind);
+                    }
                 }
             }
             catch (SecurityException) {
