@@ -61,7 +61,8 @@ namespace WebMailer.Utilities {
                         object value = key.GetValue(valueName, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
 
                         // 展開前の環境変数を含む文字列の場合は ExpandString オブジェクトに変換
-                        if ((value is string) && RegistryValueKind.ExpandString.Equals(key.GetValueKind(valueName))) {
+                        // The default value's kind is asked under its empty name, the only one Mono knows.
+                        if ((value is string) && RegistryValueKind.ExpandString.Equals(key.GetValueKind(valueName ?? string.Empty))) {
                             // Wrapping in ExpandString keeps the REG_EXPAND_SZ kind, because
                             // SetValue(root, keyName, valueName, value) maps ExpandString back to
                             // RegistryValueKind.ExpandString, so a copy round-trips the kind.

@@ -153,7 +153,14 @@ namespace WebMailer.Utilities {
                     Encoding encoding = Encoding.GetEncoding(name);
 
                     String decoded = HttpUtility.UrlDecode(str, encoding);
-                    String encoded = HttpUtility.UrlEncode(decoded, encoding).Replace("+", "%20");
+                    String encoded;
+                    try {
+                        encoded = HttpUtility.UrlEncode(decoded, encoding).Replace("+", "%20");
+                    }
+                    catch (IndexOutOfRangeException) {
+                        // Mono's ISO-2022-JP encoder throws on some text; that encoding does not fit.
+                        continue;
+                    }
 
                     if (EqualsAsHex(str, encoded)) {
                         return decoded;
