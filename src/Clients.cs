@@ -197,8 +197,9 @@ namespace WebMailer {
           }
           list.Add(new Browser(name, key, command, icon));
           // Chrome gets a second entry right after it, with the same command and icon, under the
-          // Chrome App key.
-          if (name == GOOGLE_CHROME) {
+          // Chrome App key. Key names are matched without regard to case, as the registry treats
+          // them (Mono's lists them in lower case).
+          if (string.Equals(name, GOOGLE_CHROME, StringComparison.OrdinalIgnoreCase)) {
             list.Add(new Browser(GOOGLE_CHROME_APP, Properties.Resources.GoogleChromeApplication, command, icon));
           }
         }

@@ -370,13 +370,14 @@ namespace WebMailer {
 
         /// <summary>
         /// Finds a service by key across all locale lists and returns the first match. Returns null
-        /// for a null, empty or unknown key.
+        /// for a null, empty or unknown key. The key may be a registry key name, so it is matched
+        /// without regard to case, as the registry treats it (Mono's lists it in lower case).
         /// </summary>
         internal static Webmail GetWebmail(String key) {
             if (!String.IsNullOrEmpty(key)) {
                 foreach (Webmail[] webmails in Webmails.Values) {
                     foreach (Webmail webmail in webmails) {
-                        if (key == webmail.Key)
+                        if (String.Equals(key, webmail.Key, StringComparison.OrdinalIgnoreCase))
                             return webmail;
                     }
                 }
