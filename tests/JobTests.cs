@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -147,6 +148,25 @@ namespace WebMailer.Tests {
       Assert.False(Settings.Default.PinToStartMenu);
       Assert.Equal("", Settings.Default.MailerType);
       Assert.Equal(Clients.GetBrowserCommand("stub-browser") + " \"%1\"", MailtoCommand());
+    }
+
+    [Fact]
+    public void ChromeAppChoiceOpensTheComposePageInAnAppWindow() {
+      Session.Run(() => {
+        MainForm form = Session.ShowMainForm();
+        Session.Field<ComboBox>(form, "cmbMailer").SelectedItem = Webmail.Gmail;
+        Session.Field<ComboBox>(form, "cmbBrowser").SelectedItem = Clients.GetBrowser(Clients.GOOGLE_CHROME_APP);
+        Click(form, "btnOK");
+      });
+      string command = MailtoCommand();
+      Assert.EndsWith(" -m=\"Gmail\" -b=\"Google Chrome App\" \"%1\"", command);
+
+      // The link is opened through that registration, split into arguments as the shell splits it.
+      string[] args = Regex.Matches(command, "(?:[^ \"]|\"[^\"]*\")+").Cast<Match>().Skip(1)
+        .Select(m => m.Value.Replace("\"", "").Replace("%1", "mailto:k@example.com?subject=App")).ToArray();
+      StubApp.Clear();
+      Session.Run(() => WebmailHandler.OpenMailtoURL(args), (box, message) => box.DialogResult = DialogResult.Yes);
+      Assert.Equal(new[] { "--app=http://mail.google.com/?extsrc=mailto&url=mailto%3ak%40example.com%3fsubject%3dApp" }, StubApp.Lines());
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using Microsoft.Win32;
 using WebMailer.Utilities;
@@ -82,6 +83,20 @@ namespace WebMailer.Tests {
       }
       finally {
         RegistryUtility.DeleteKey(HKLM, thunderbird);
+      }
+    }
+
+    [Fact]
+    public void WebMailRegisteredAsAMailProgramIsNotListedAsOne() {
+      const string gmail = @"SOFTWARE\Clients\Mail\Gmail";
+      MethodInfo collectMailClients = typeof(Clients).GetMethod("CollectMailClients", BindingFlags.NonPublic | BindingFlags.Static);
+      RegistryUtility.SetDefaultValue(HKLM, gmail, "Gmail (Google Mail)");
+      RegistryUtility.SetDefaultValue(HKLM, gmail + @"\shell\open\command", stubApp);
+      try {
+        Assert.Equal(new[] { "Stub Mail" }, ((Clients.MailClient[])collectMailClients.Invoke(null, null)).Select(c => c.Name));
+      }
+      finally {
+        RegistryUtility.DeleteKey(HKLM, gmail);
       }
     }
 
