@@ -73,29 +73,21 @@ namespace WebMailer.Tests {
     }
 
     [Fact]
-    public void MailClientNamesComeFromTheProgIdOrTheRegistry() {
-      const string thunderbird = @"SOFTWARE\Clients\Mail\Mozilla Thunderbird";
+    public void MailClientNamesComeFromTheProgIdOrTheRegistryAndWebMailIsNotListedAsOne() {
+      const string thunderbird = @"SOFTWARE\Clients\Mail\Mozilla Thunderbird", gmail = @"SOFTWARE\Clients\Mail\Gmail";
+      MethodInfo collectMailClients = typeof(Clients).GetMethod("CollectMailClients", BindingFlags.NonPublic | BindingFlags.Static);
       RegistryUtility.SetDefaultValue(HKLM, thunderbird, "Mozilla Thunderbird 9");
+      RegistryUtility.SetDefaultValue(HKLM, gmail, "Gmail (Google Mail)");
+      RegistryUtility.SetDefaultValue(HKLM, gmail + @"\shell\open\command", stubApp);
       try {
         Assert.Equal("Mozilla Thunderbird 9", Clients.GetMailClientName("Thunderbird.Url.mailto"));
         Assert.Equal("Foo", Clients.GetMailClientName("Foo.Url.mailto"));
         Assert.Equal("", Clients.GetMailClientName(null));
-      }
-      finally {
-        RegistryUtility.DeleteKey(HKLM, thunderbird);
-      }
-    }
-
-    [Fact]
-    public void WebMailRegisteredAsAMailProgramIsNotListedAsOne() {
-      const string gmail = @"SOFTWARE\Clients\Mail\Gmail";
-      MethodInfo collectMailClients = typeof(Clients).GetMethod("CollectMailClients", BindingFlags.NonPublic | BindingFlags.Static);
-      RegistryUtility.SetDefaultValue(HKLM, gmail, "Gmail (Google Mail)");
-      RegistryUtility.SetDefaultValue(HKLM, gmail + @"\shell\open\command", stubApp);
-      try {
+        // Web mail is left out of the mail programs, and so is a program without a command.
         Assert.Equal(new[] { "Stub Mail" }, ((Clients.MailClient[])collectMailClients.Invoke(null, null)).Select(c => c.Name));
       }
       finally {
+        RegistryUtility.DeleteKey(HKLM, thunderbird);
         RegistryUtility.DeleteKey(HKLM, gmail);
       }
     }
