@@ -113,11 +113,13 @@ namespace WebMailer.Tests {
       const string from = @"Software\WebMailerTests\From", to = @"Software\WebMailerTests\To";
       RegistryUtility.SetValue(HKCU, from, "text", "plain");
       RegistryUtility.SetValue(HKCU, from, "number", 7);
+      RegistryUtility.SetValue(HKCU, from, "large", 1L << 40, RegistryValueKind.QWord);
       RegistryUtility.SetDefaultValue(HKCU, from + @"\DefaultIcon", new ExpandString("%HOME%/mail,0"));
       RegistryUtility.CopyKeyTo(HKCU, from, HKCU, to);
 
       Assert.Equal("plain", RegistryUtility.GetValue(HKCU, to, "text"));
       Assert.Equal(7, RegistryUtility.GetValue(HKCU, to, "number"));
+      Assert.Equal(1L << 40, RegistryUtility.GetValue(HKCU, to, "large"));
       var icon = RegistryUtility.GetDefaultValue(HKCU, to + @"\DefaultIcon") as ExpandString;
       Assert.Equal("%HOME%/mail,0", icon.ToString());
       Assert.Equal(Environment.GetEnvironmentVariable("HOME") + "/mail,0", icon.ExpandValue);

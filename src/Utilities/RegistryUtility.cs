@@ -204,8 +204,9 @@ namespace WebMailer.Utilities {
         internal static void SetValue(RegistryHive root, string keyName, string valueName, object value) {
 
             // Unknown lets RegistryKey.SetValue infer the kind from the runtime type, e.g. string
-            // becomes REG_SZ and string[] becomes REG_MULTI_SZ.
-            RegistryValueKind valueKind = (value is ExpandString) ? RegistryValueKind.ExpandString : RegistryValueKind.Unknown;
+            // becomes REG_SZ and string[] becomes REG_MULTI_SZ; a long would become REG_SZ, so it
+            // is given REG_QWORD.
+            RegistryValueKind valueKind = (value is ExpandString) ? RegistryValueKind.ExpandString : (value is long) ? RegistryValueKind.QWord : RegistryValueKind.Unknown;
             SetValue(root, keyName, valueName, value, valueKind);
         }
 
