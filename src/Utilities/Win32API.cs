@@ -37,12 +37,13 @@ namespace WebMailer.Utilities {
         #region internal
 
         /// <summary>
-        /// Accepts "file,index" or "file,-index" with optional quotes. For example "\"a.dll\", 3"
-        /// gives a.dll and index 3. The minus sign is dropped, so it is parsed as a positive index.
+        /// Accepts "file,index" or "file,-id" with optional quotes. For example "\"a.dll\", 3"
+        /// gives a.dll and index 3. The minus sign is kept, so ExtractIconEx takes -id as the icon
+        /// whose resource identifier is id.
         /// </summary>
         internal static Icon ExtractIcon(string path, bool is32) {
             // path,index
-            string[] p = Regex.Split(path, @"\s*,\s*-?(\d+)\s*$");
+            string[] p = Regex.Split(path, @"\s*,\s*(-?\d+)\s*$");
             string filepath = p[0].Trim('\"');
             int index = (p.Length == 1 || p[1] == "") ? 0 : int.Parse(p[1]);
 
