@@ -88,14 +88,14 @@ namespace WebMailer {
             }
             try {
                 _btnOK_Click();
+                Application.Exit();
             }
+            // A write refused for lack of access has already been reported by RegistryUtility; the
+            // window stays open so the user can try again or cancel.
             catch (System.Security.SecurityException) {
             }
             catch (System.UnauthorizedAccessException) {
             }
-            // The application exits even when registration was refused for lack of access, so a
-            // failed attempt ends silently.
-            Application.Exit();
         }
 
         private void _btnOK_Click() {
