@@ -98,20 +98,28 @@ namespace WebMailer.Utilities
       // user, for example under "Run as".
       if (OSFlag.WinNT)
       {
-        var searcher = new ManagementObjectSearcher(
-          "SELECT * FROM Win32_Process WHERE Name = 'explorer.exe'");
-
-        // If several explorer.exe processes exist, the first one whose owner can be read wins, in
-        // the order WMI returns them.
-        foreach (ManagementObject process in searcher.Get())
+        // Only this session's explorer.exe is asked, so another logged-on user's desktop is not
+        // taken for this one.
+        using (var searcher = new ManagementObjectSearcher(
+          "SELECT * FROM Win32_Process WHERE Name = 'explorer.exe' AND SessionId = " +
+          System.Diagnostics.Process.GetCurrentProcess().SessionId))
+        using (ManagementObjectCollection processes = searcher.Get())
         {
-          // GetOwner fills this array with its out values; slot 0 receives the user name.
-          object[] param = { "" };
-          int ret = Convert.ToInt32(process.InvokeMethod("GetOwner", param));
-          // A return value of 0 means the owner was read; any other value skips that process.
-          if (ret == 0)
+          // If several explorer.exe processes exist, the first one whose owner can be read wins,
+          // in the order WMI returns them.
+          foreach (ManagementObject process in processes)
           {
-            return (string)param[0];
+            using (process)
+            {
+              // GetOwner fills this array with its out values; slot 0 receives the user name.
+              object[] param = { "" };
+              int ret = Convert.ToInt32(process.InvokeMethod("GetOwner", param));
+              // A return value of 0 means the owner was read; any other value skips that process.
+              if (ret == 0)
+              {
+                return (string)param[0];
+              }
+            }
           }
         }
       }
