@@ -58,9 +58,8 @@ namespace WebMailer.Utilities
     /// <returns>true if equal; false otherwise.</returns>
     public override bool Equals(object obj)
     {
-      // Equal only to a string holding the same unexpanded text; an ExpandString argument gives
-      // null here and is not compared by value.
-      return value == obj as string;
+      // Equal to a string or an ExpandString holding the same unexpanded text.
+      return value == ((obj is ExpandString) ? obj.ToString() : obj as string);
     }
 
     /// <summary>
