@@ -181,7 +181,7 @@ namespace WebMailer
           // the to= pair is simply removed.
           mailtoURL = mailtoURL.Contains("?to=" + toAfterQuestion + "&") ?
             mailtoURL.Replace("?to=" + toAfterQuestion + "&", "?") :
-            Regex.Replace(mailtoURL, "[?&]to=" + toAfterQuestion, "");
+            Regex.Replace(mailtoURL, "[?&]to=" + Regex.Escape(toAfterQuestion), "");
         }
       }
 
