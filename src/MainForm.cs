@@ -209,15 +209,19 @@ namespace WebMailer {
             // puts it at 19 px.
             int namePosX = ((icon == null) ? 0 : ((icon.Width + 2) + 1));
             if (((ComboBox)sender).Enabled) {
-                e.Graphics.FillRectangle(new SolidBrush(e.BackColor), e.Bounds);
-                if (icon != null) {
-                    e.Graphics.DrawIcon(icon, (e.Bounds.X + 2), (e.Bounds.Y + iconTop));
+                using (SolidBrush backBrush = new SolidBrush(e.BackColor), foreBrush = new SolidBrush(e.ForeColor)) {
+                    e.Graphics.FillRectangle(backBrush, e.Bounds);
+                    if (icon != null) {
+                        e.Graphics.DrawIcon(icon, (e.Bounds.X + 2), (e.Bounds.Y + iconTop));
+                    }
+                    e.Graphics.DrawString(item.ToString(), e.Font, foreBrush, (float)(e.Bounds.X + namePosX), (float)(e.Bounds.Y + 1));
                 }
-                e.Graphics.DrawString(item.ToString(), e.Font, new SolidBrush(e.ForeColor), (float)(e.Bounds.X + namePosX), (float)(e.Bounds.Y + 1));
             }
             else {
                 if (icon != null) {
-                    ControlPaint.DrawImageDisabled(e.Graphics, icon.ToBitmap(), (e.Bounds.X + 2), (e.Bounds.Y + iconTop), e.BackColor);
+                    using (Bitmap bitmap = icon.ToBitmap()) {
+                        ControlPaint.DrawImageDisabled(e.Graphics, bitmap, (e.Bounds.X + 2), (e.Bounds.Y + iconTop), e.BackColor);
+                    }
                 }
                 e.Graphics.DrawString(item.ToString(), e.Font, SystemBrushes.GrayText, (float)(e.Bounds.X + namePosX), (float)(e.Bounds.Y + 1));
             }
