@@ -30,13 +30,13 @@ namespace WebMailer {
                 Properties.Settings.Default.IsUpgraded = true;
             }
             this.InitializeComponent();
-            this.Font = WebMailer.Utilities.Utility.createFont(this.Font);
+            this.Font = Utility.createFont(this.Font);
             Version v = new Version(Application.ProductVersion);
             int digit = (v.Revision > 0) ? 4 : ((v.Build > 0) ? 3 : 2);
             this.Text = string.Format(this.Text, v.ToString(digit));
             this.cmbLocale.Items.AddRange(Clients.Locales);
             this.cmbLocale.SelectedItem = Clients.CurrentLocale;
-            Webmail mailType = Webmail.GetWebmail(WebMailer.Properties.Settings.Default.MailerType);
+            Webmail mailType = Webmail.GetWebmail(Properties.Settings.Default.MailerType);
             // A saved key that no longer matches any webmail falls back to Gmail.
             this.cmbMailer.SelectedItem = mailType ?? Webmail.Gmail;
             this.cmbBrowser.Items.AddRange(Clients.Browsers);
@@ -45,15 +45,15 @@ namespace WebMailer {
                 // selection when the saved browser key is unknown.
                 this.cmbBrowser.Items.Add(Clients.DefaultBrowser);
             }
-            Clients.Browser browserType = Clients.GetBrowser(WebMailer.Properties.Settings.Default.BrowserType);
+            Clients.Browser browserType = Clients.GetBrowser(Properties.Settings.Default.BrowserType);
             this.cmbBrowser.SelectedItem = browserType ?? Clients.DefaultBrowser;
             // The mail registry values as they stood before any change are recorded once, on the
             // first run only.
-            if (WebMailer.Properties.Settings.Default.IsFirstBoot) {
-                WebMailer.Properties.Settings.Default.HKCU_Clients_Mail = (RegistryUtility2.GetDefaultValue(RegistryHive.CurrentUser, "SOFTWARE\\Clients\\Mail") as string);
-                WebMailer.Properties.Settings.Default.HKLM_Clients_Mail = (RegistryUtility.GetDefaultValue(RegistryHive.LocalMachine, "SOFTWARE\\Clients\\Mail") as string);
-                WebMailer.Properties.Settings.Default.HKCU_UserChoice = (RegistryUtility2.GetValue(RegistryHive.CurrentUser, "Software\\Microsoft\\Windows\\Shell\\Associations\\UrlAssociations\\mailto\\UserChoice", "Progid") as string);
-                WebMailer.Properties.Settings.Default.IsFirstBoot = false;
+            if (Properties.Settings.Default.IsFirstBoot) {
+                Properties.Settings.Default.HKCU_Clients_Mail = RegistryUtility2.GetDefaultValue(HKCU, "SOFTWARE\\Clients\\Mail") as string;
+                Properties.Settings.Default.HKLM_Clients_Mail = RegistryUtility.GetDefaultValue(HKLM, "SOFTWARE\\Clients\\Mail") as string;
+                Properties.Settings.Default.HKCU_UserChoice = RegistryUtility2.GetValue(HKCU, "Software\\Microsoft\\Windows\\Shell\\Associations\\UrlAssociations\\mailto\\UserChoice", "Progid") as string;
+                Properties.Settings.Default.IsFirstBoot = false;
             }
         }
 
@@ -62,29 +62,27 @@ namespace WebMailer {
                 this.optionForm.Dispose();
             }
 
-            WebMailer.Properties.Settings.Default.Save();
+            Properties.Settings.Default.Save();
         }
 
         private void btnOK_Click(object sender, EventArgs e) {
             if (this.rdMailClient.Checked) {
-                MessageUtility.ShowWarning(string.Format(WebMailer.Properties.Resources.NotAvailableFeature, this.rdMailClient.Text));
+                MessageUtility.ShowWarning(string.Format(Properties.Resources.NotAvailableFeature, this.rdMailClient.Text));
                 return;
             }
 
             Webmail wm = (Webmail)this.cmbMailer.SelectedItem;
             // Reference comparison: only the shared GoogleApps instance needs a domain.
-            if ((object)Webmail.GoogleApps == (object)wm) {
-                string txt = MessageUtility.ShowInput(WebMailer.Properties.Resources.InputDomain, WebMailer.Properties.Resources.DomainName, WebMailer.Properties.Settings.Default.GoogleAppsDomain);
+            if (Webmail.GoogleApps == wm) {
+                string txt = MessageUtility.ShowInput(Properties.Resources.InputDomain, Properties.Resources.DomainName, Properties.Settings.Default.GoogleAppsDomain);
                 // An empty result aborts without touching the registry or settings.
                 if (string.Empty == txt) {
                     return;
                 }
                 // Trailing slashes are trimmed so the domain can be joined into the URL without
                 // doubling them.
-                WebMailer.Properties.Settings.Default.GoogleAppsDomain = txt.TrimEnd(new char[] {
-                    '/'
-                });
-                wm.FormatURL(WebMailer.Properties.Settings.Default.GoogleAppsDomain);
+                Properties.Settings.Default.GoogleAppsDomain = txt.TrimEnd('/');
+                wm.FormatURL(Properties.Settings.Default.GoogleAppsDomain);
             }
             try {
                 _btnOK_Click();
@@ -103,33 +101,33 @@ namespace WebMailer {
             Clients.Browser cb = (Clients.Browser)this.cmbBrowser.SelectedItem;
 
             // PinToStartMenu
-            if (WebMailer.Properties.Settings.Default.PinToStartMenu) {
+            if (Properties.Settings.Default.PinToStartMenu) {
                 // This must happen before UserChoice is removed and the mail client is
                 // re-registered.
-                RegistryUtility2.SetDefaultValue(RegistryHive.CurrentUser, "SOFTWARE\\Clients\\Mail", wm.Key);
+                RegistryUtility2.SetDefaultValue(HKCU, "SOFTWARE\\Clients\\Mail", wm.Key);
             }
             // Remove "Software\\Microsoft\\Windows\\Shell\\Associations\\UrlAssociations\\mailto\\UserChoice"
-            RegistryUtility2.DeleteKey(RegistryHive.CurrentUser, "Software\\Microsoft\\Windows\\Shell\\Associations\\UrlAssociations\\mailto\\UserChoice");
+            RegistryUtility2.DeleteKey(HKCU, "Software\\Microsoft\\Windows\\Shell\\Associations\\UrlAssociations\\mailto\\UserChoice");
             // Remove mailto Registry.
-            MailUtility.UnregisterMailClient(WebMailer.Properties.Settings.Default.MailerType);
+            MailUtility.UnregisterMailClient(Properties.Settings.Default.MailerType);
             // Save Settings.
-            WebMailer.Properties.Settings.Default.MailerType = wm.Key;
+            Properties.Settings.Default.MailerType = wm.Key;
             // The old mailer key is unregistered before MailerType is overwritten; reversing these
             // steps would unregister the new one instead.
-            WebMailer.Properties.Settings.Default.BrowserType = cb.Key;
-            WebMailer.Properties.Settings.Default.WebmailLocale = ((Clients.Locale)this.cmbLocale.SelectedItem).Key;
+            Properties.Settings.Default.BrowserType = cb.Key;
+            Properties.Settings.Default.WebmailLocale = ((Clients.Locale)this.cmbLocale.SelectedItem).Key;
 
             // Make Command
-            string command = ((string.IsNullOrEmpty(cb.Command) ? "rundll32.exe url.dll,FileProtocolHandler" : cb.Command) + ("Google Chrome App" == cb.Key ? " --app=" : " ")) + wm.Command;
+            string command = (string.IsNullOrEmpty(cb.Command) ? "rundll32.exe url.dll,FileProtocolHandler" : cb.Command) + (Clients.GOOGLE_CHROME_APP == cb.Key ? " --app=" : " ") + wm.Command;
             MailUtility.RegisterMailClient(wm.Key, wm.Name, command, wm.Desc, wm.Icon);
             MailUtility.UpdateMailtoProtocol(wm.Key);
             // Refresh StartMenu
-            if (WebMailer.Properties.Settings.Default.PinToStartMenu) {
+            if (Properties.Settings.Default.PinToStartMenu) {
                 // The broadcast tells the shell to reread its settings so the start menu picks up
                 // the new mail key.
                 Win32API.RefreshStartMenu();
             }
-            MessageUtility.ShowInfo(string.Format(WebMailer.Properties.Resources.SetAsDefaultMailer, wm));
+            MessageUtility.ShowInfo(string.Format(Properties.Resources.SetAsDefaultMailer, wm));
         }
 
         private void btnCancel_Click(object sender, EventArgs e) {
@@ -155,7 +153,7 @@ namespace WebMailer {
         }
 
         private void cmbLocale_SelectedIndexChanged(object sender, EventArgs e) {
-            Clients.CurrentLocale = ((Clients.Locale)this.cmbLocale.SelectedItem);
+            Clients.CurrentLocale = (Clients.Locale)this.cmbLocale.SelectedItem;
             this.RebuildMailerList();
         }
 
@@ -178,13 +176,13 @@ namespace WebMailer {
             // With no clients installed, a placeholder string is shown. Being a plain string, it
             // is drawn without an icon.
             if (this.cmbMailer.Items.Count == 0) {
-                this.cmbMailer.Items.Add(WebMailer.Properties.Resources.NotInstalled);
+                this.cmbMailer.Items.Add(Properties.Resources.NotInstalled);
             }
             else if (this.cmbMailer.Items.Count > 1) {
-                Clients.MailClient mc = (this.cmbMailer.Items[0] as Clients.MailClient);
+                Clients.MailClient mc = this.cmbMailer.Items[0] as Clients.MailClient;
                 // The list is sorted, so when "Hotmail" sorts first the second client is
                 // preselected instead.
-                if (((mc != null)) && ("Hotmail" == mc.Key)) {
+                if (mc != null && "Hotmail" == mc.Key) {
                     index++;
                 }
             }
@@ -197,7 +195,7 @@ namespace WebMailer {
                 return;
             }
             object item = ((ComboBox)sender).Items[e.Index];
-            Icon icon = ((item is Clients.Client) ? ((Clients.Client)item).Icon16 : null);
+            Icon icon = (item is Clients.Client) ? ((Clients.Client)item).Icon16 : null;
             int iconTop;
             if (icon != null) {
                 iconTop = (e.Bounds.Height - icon.Height) / 2;
@@ -207,32 +205,31 @@ namespace WebMailer {
             }
             // The text starts after a 2 px left margin, the icon width and 1 px gap; a 16 px icon
             // puts it at 19 px.
-            int namePosX = ((icon == null) ? 0 : ((icon.Width + 2) + 1));
+            int namePosX = (icon == null) ? 0 : icon.Width + 2 + 1;
             if (((ComboBox)sender).Enabled) {
                 using (SolidBrush backBrush = new SolidBrush(e.BackColor), foreBrush = new SolidBrush(e.ForeColor)) {
                     e.Graphics.FillRectangle(backBrush, e.Bounds);
                     if (icon != null) {
-                        e.Graphics.DrawIcon(icon, (e.Bounds.X + 2), (e.Bounds.Y + iconTop));
+                        e.Graphics.DrawIcon(icon, e.Bounds.X + 2, e.Bounds.Y + iconTop);
                     }
-                    e.Graphics.DrawString(item.ToString(), e.Font, foreBrush, (float)(e.Bounds.X + namePosX), (float)(e.Bounds.Y + 1));
+                    e.Graphics.DrawString(item.ToString(), e.Font, foreBrush, e.Bounds.X + namePosX, e.Bounds.Y + 1);
                 }
             }
             else {
                 if (icon != null) {
                     using (Bitmap bitmap = icon.ToBitmap()) {
-                        ControlPaint.DrawImageDisabled(e.Graphics, bitmap, (e.Bounds.X + 2), (e.Bounds.Y + iconTop), e.BackColor);
+                        ControlPaint.DrawImageDisabled(e.Graphics, bitmap, e.Bounds.X + 2, e.Bounds.Y + iconTop, e.BackColor);
                     }
                 }
-                e.Graphics.DrawString(item.ToString(), e.Font, SystemBrushes.GrayText, (float)(e.Bounds.X + namePosX), (float)(e.Bounds.Y + 1));
+                e.Graphics.DrawString(item.ToString(), e.Font, SystemBrushes.GrayText, e.Bounds.X + namePosX, e.Bounds.Y + 1);
             }
         }
 
         protected override void Dispose(bool disposing) {
-            if ((disposing && (this.components != null))) {
+            if (disposing && (this.components != null)) {
                 this.components.Dispose();
             }
             base.Dispose(disposing);
-            return;
         }
 
         private void InitializeComponent() {
@@ -309,10 +306,10 @@ namespace WebMailer {
             this.rdMailClient.TabStop = true;
             this.rdMailClient.UseVisualStyleBackColor = true;
             this.rdMailClient.CheckedChanged += new EventHandler(this.rdMailClient_CheckedChanged);
-            this.AcceptButton = ((IButtonControl)this.btnOK);
+            this.AcceptButton = this.btnOK;
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.CancelButton = ((IButtonControl)this.btnCancel);
+            this.CancelButton = this.btnCancel;
             this.Controls.Add(this.pnlTask);
             this.Controls.Add(this.btnOK);
             this.Controls.Add(this.btnCancel);
@@ -324,7 +321,6 @@ namespace WebMailer {
             this.pnlTask.ResumeLayout(false);
             this.pnlTask.PerformLayout();
             this.ResumeLayout(false);
-            return;
         }
     }
 }
