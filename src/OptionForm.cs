@@ -192,7 +192,7 @@ namespace WebMailer
             }
             if (string.IsNullOrEmpty(defaultKey))
             {
-                defaultKey = RegistryUtility.GetDefaultValue(RegistryHive.LocalMachine,
+                defaultKey = RegistryUtility.GetDefaultValue(HKLM,
                     Utility.JoinKey("SOFTWARE\\Clients\\Mail", key)) as string;
             }
 

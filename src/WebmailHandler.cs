@@ -105,7 +105,7 @@ namespace WebMailer
           // APP モード解析
           browserType = arg.Substring(3);
           // The Chrome app choice makes GenerateMailURL prefix the URL with "--app=".
-          inAppMode = (browserType == "Google Chrome App");
+          inAppMode = (browserType == Clients.GOOGLE_CHROME_APP);
         }
         else
         {
