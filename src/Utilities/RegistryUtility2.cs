@@ -61,8 +61,7 @@ namespace WebMailer.Utilities
         // Otherwise the desktop user's hive is reached as HKEY_USERS\<SID>, so CurrentUser key "X"
         // becomes Users key "<SID>\X".
         HKCU = RegistryHive.Users;
-        SIDKey = ((System.Security.Principal.NTAccount)
-          new System.Security.Principal.NTAccount(logonUserName)).Translate(
+        SIDKey = new System.Security.Principal.NTAccount(logonUserName).Translate(
           typeof(System.Security.Principal.SecurityIdentifier)).ToString() + @"\";
       }
 

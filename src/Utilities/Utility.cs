@@ -8,7 +8,7 @@ using System.Web;
 
 namespace WebMailer.Utilities {
     static class Utility {
-        // separator for TreeNode key
+        // separator for registry key names
         internal const char KEY_SEPARATOR = '\\';
 
         internal static Font createFont(Font prototype) {
@@ -18,7 +18,7 @@ namespace WebMailer.Utilities {
         internal static Font createFont(Font prototype, FontStyle newStyle) {
             return new Font(prototype.FontFamily,
                         prototype.Size, newStyle, prototype.Unit,
-                        System.Convert.ToByte(128) /* DEFAULT_CHARSET */);
+                        128 /* SHIFTJIS_CHARSET */);
         }
 
         internal static String Join(String separator, params String[] value) {
@@ -30,7 +30,7 @@ namespace WebMailer.Utilities {
         }
 
         internal static String JoinKey(params String[] keys) {
-            return Join((char)KEY_SEPARATOR, keys);
+            return Join(KEY_SEPARATOR, keys);
         }
 
         /// <summary>
